@@ -5,9 +5,9 @@ public class GlobalSettings {
 
     /// <summary>
     /// A struct, so each AddScenario stores a copy with its own flags. The level-name list is a
-    /// reference shared by every copy.
+    /// reference shared by every copy. As a LevelList it feeds the level grid.
     /// </summary>
-    public struct Scenario {
+    public struct Scenario : LevelList {
 		public string mButtonTexture;
 		public string mFolder;
 		public string mSceneChooser;
@@ -60,6 +60,14 @@ public class GlobalSettings {
 		
 		public int GetLevelCount2() {
 			return mLevelFileNames.Count;
+		}
+		
+		public int GetCount() {
+			return GetLevelCount2();
+		}
+		
+		public LevelData GetLevelData(int i) {
+			return new LevelData(GetLevelFileName(i));
 		}
 		
 		/// <summary>
