@@ -126,6 +126,25 @@ public class StartScreen : MonoBehaviour  {
 			}
 		}
 		
+		// The dev message lies on top while it fades; OK marks it seen and starts the fade.
+		if(mDevMessageFade > 0){
+			float MessageW = 500;
+			float MessageH = 250;
+			float MessageX = (MainScript.GUIWidth() - MessageW) * 0.5f;
+			float MessageY = (MainScript.GUIHeight() - MessageH) * 0.5f;
+			
+			GUI.color = new Color(1,1,1,mDevMessageFade);
+			GUI.DrawTexture(new Rect(MessageX, MessageY, MessageW, MessageH), MainScript.GetTexture("devmessage"));
+			GUI.color = new Color(1,1,1,1);
+			
+			if(!mPlayIt && GUI.Button(new Rect(MessageX + (MessageW - 60) * 0.5f, MessageY + MessageH - 65, 60, 60), MainScript.GetOKButton(), ButtonStyle)){
+				MainScript.PlayButtonSound();
+				DataStore.SetCurrentDevMessageSeen(true);
+				MainScript.SetPage("/start", true, false);
+				mPlayIt = true;
+			}
+		}
+		
 		MainScript.ResetGUIMatrix();
 	}	
 }
