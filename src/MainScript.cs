@@ -470,7 +470,9 @@ public class MainScript : MonoBehaviour
 	
 	public static void enableAdUnit(bool v)
 	{
-        CalnevioPlugin.SetInterstitial_AdUnitID (GetConfig ().mInterstitialID);
+		mShowAds = v;
+		if (v)
+			CalnevioPlugin.SetInterstitial_AdUnitID (GetConfig ().mInterstitialID);
 	}
 	
 	public static float GUIWidth()
@@ -574,7 +576,7 @@ public class MainScript : MonoBehaviour
 	
 	public static void ConsiderFullscreenAd()
 	{
-		if (GetConfig().mShowInterstitials)
+		if (mShowAds && GetConfig().mShowInterstitials)
 		{	
             CalnevioPlugin.ShowInterstitial();
 		}
@@ -657,30 +659,32 @@ public class MainScript : MonoBehaviour
 	
 	public static void RestoreShopItems()
 	{
+		Billing.Restore();
 	}
 	
 	static bool HasUpdatedShopItem()
 	{
-		return false;
+		return Billing.HasUpdatedItem();
 	}
 	
 	static string PopLastUpdatedShopItem()
 	{
-		return null;
+		return Billing.PopUpdatedItem();
 	}
 	
 	public static bool IsShopItemBought(string itemid)
 	{
-		return false;
+		return Billing.IsBought(itemid);
 	}
 	
 	public static bool IsBillingSupported()
 	{
-		return false;
+		return Billing.IsSupported();
 	}
 	
 	public static void PurchaseShopItem(string itemid)
 	{
+		Billing.Purchase(itemid);
 	}
 	
 	public interface PurchaseUpdateListener
