@@ -58,7 +58,8 @@ public static class Program
 	}
 
 	/// <summary>Runs one command: click X Y, drag X1 Y1 X2 Y2, key escape, frames N or screen. X and
-	/// Y are GUI units: the 600 wide layout, y down.</summary>
+	/// Y are GUI units: the 600 wide layout, y down. The mouse first moves there for a frame, as a
+	/// hand would.</summary>
 	public static void Command(string line)
 	{
 		string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -67,11 +68,13 @@ public static class Program
 		switch (w[0])
 		{
 		case "click":
+			Mouse(float.Parse(w[1]), float.Parse(w[2]), false, false, false);
 			Mouse(float.Parse(w[1]), float.Parse(w[2]), true, true, false);
 			Mouse(float.Parse(w[1]), float.Parse(w[2]), false, false, true);
 			break;
 		case "drag":
 			float x1 = float.Parse(w[1]), y1 = float.Parse(w[2]), x2 = float.Parse(w[3]), y2 = float.Parse(w[4]);
+			Mouse(x1, y1, false, false, false);
 			Mouse(x1, y1, true, true, false);
 			for (int i = 1; i <= 10; i++)
 				Mouse(x1 + (x2 - x1) * i / 10, y1 + (y2 - y1) * i / 10, false, true, false);
@@ -90,7 +93,7 @@ public static class Program
 			Engine.RunFrame();
 			float scale = Screen.width / MainScript.GUIWidth();
 			foreach (GUIEntry e in GUI.Drawn)
-				Console.WriteLine(e.Kind + " " + e.Rect.x / scale + " " + e.Rect.y / scale + " " + e.Rect.width / scale + " " + e.Rect.height / scale + " " + e.Content);
+				Console.WriteLine(string.Format("{0} {1:0.#} {2:0.#} {3:0.#} {4:0.#} {5}", e.Kind, e.Rect.x / scale, e.Rect.y / scale, e.Rect.width / scale, e.Rect.height / scale, e.Content));
 			break;
 		default:
 			Console.WriteLine("unknown command: " + line);
