@@ -20,6 +20,7 @@ public static class Billing
 	/// <summary>Queues each bought item as updated.</summary>
 	public static void Restore()
 	{
+		Console.WriteLine("billing: restore");
 		foreach (string itemId in sBought)
 			sUpdated.Enqueue(itemId);
 	}
