@@ -80,7 +80,6 @@ namespace UnityEngine
 				return false;
 			hit.collider = this;
 			hit.distance = t;
-			hit.point = ray.origin + ray.direction * t;
 			return true;
 		}
 	}
