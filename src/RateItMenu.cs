@@ -73,10 +73,11 @@ public class RateItMenu : MonoBehaviour {
 
 		float ButtonScale =  40;
 		
-		// A 200x40 texture gives 200 * 40 / 40 = 200 wide at height 40.
-		float Button1Width = ButtonImage1.width * ButtonImage1.height / ButtonScale;
-		float Button2Width = ButtonImage2.width * ButtonImage2.height / ButtonScale;
-		float Button3Width = ButtonImage3.width * ButtonImage3.height / ButtonScale;
+		// Keeps the texture's aspect at height 40. For example, a 400x80 texture gives 400 * 40 / 80
+		// = 200 wide.
+		float Button1Width = ButtonImage1.width * ButtonScale / ButtonImage1.height;
+		float Button2Width = ButtonImage2.width * ButtonScale / ButtonImage2.height;
+		float Button3Width = ButtonImage3.width * ButtonScale / ButtonImage3.height;
 		
 		float ButtonY = FrameY + FrameHeight - 35 - ButtonScale * 2;
 		float RightOffset = 25;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -107,6 +109,22 @@ public class ScreenTests : GameTest
 		Run("screen");
 		Assert.True(Drawn("textures/rating/but_ratenow"));
 		Assert.False(Drawn("playbutton"));
+		// Art of twice the size keeps its aspect at the same height: 200 x 40, 400 x 80 pixels.
+		Dictionary<string, Texture> textures = (Dictionary<string, Texture>)typeof(MainScript).GetField("mTextures", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Texture2D big = new Texture2D(400, 80);
+		big.name = "textures/rating/but_anothertime";
+		textures[big.name] = big;
+		try
+		{
+			Run("screen");
+		}
+		finally
+		{
+			textures.Remove(big.name);
+		}
+		Rect drawn = GUI.Drawn.Find(e => e.Content == big.name).Rect;
+		Assert.Equal(400, drawn.width);
+		Assert.Equal(80, drawn.height);
 		Assert.Contains(GameStorePage, Run("click 400 160", "screen"));
 		Assert.True(Drawn("playbutton"));
 		Assert.False(DataStore.GetShowRateItMenu());
