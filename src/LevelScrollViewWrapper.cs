@@ -52,8 +52,8 @@ public class LevelScrollViewWrapper : GScrollView.ScrollButtonClickListener
 				ind = i;
 		
 		// The row above the last unlocked one, so one earlier row stays visible. For example, ind
-		// 9 gives row 1. Any ind from 0 to 3 gives -1, which scrolls one row past the top.
-		int row = ind / ItemsPerRow - 1;
+		// 9 gives row 1. Any ind from 0 to 3 gives row 0, the top.
+		int row = Mathf.Max(ind / ItemsPerRow - 1, 0);
 		
 		// Each row is 130 high (a 110 tile plus a 20 gap). For example, row 1 gives the border
 		// distance minus 130.

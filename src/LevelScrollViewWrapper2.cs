@@ -50,8 +50,8 @@ public class LevelScrollViewWrapper2 : GScrollView.ScrollButtonClickListener
 			if(scen.IsLevelUnlocked(scen.GetLevelFileName(i)))
 				ind = i;
 		
-		// One row above the last unlocked row. ind 9 gives 1, and ind 0 to 3 gives -1.
-		int row = ind / ItemsPerRow - 1;
+		// One row above the last unlocked row. ind 9 gives 1, and ind 0 to 3 give 0, the top.
+		int row = Mathf.Max(ind / ItemsPerRow - 1, 0);
 		
 		// Rows are 130 apart (110 tile plus 20 gap).
 		mScrollView.mScrollOffset.y = mScrollView.GetTopBottomBorderDist() - (110+20) * row;

@@ -224,6 +224,7 @@ namespace UnityEngine
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static float Max(float a, float b) { return Math.Max(a, b); }
+		public static int Max(int a, int b) { return Math.Max(a, b); }
 		public static float Min(float a, float b) { return Math.Min(a, b); }
 		public static float Clamp01(float f) { return Math.Clamp(f, 0, 1); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
