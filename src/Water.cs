@@ -43,11 +43,19 @@ public class Water : MonoBehaviour {
 			
 		mHookScript = ((HookScript)FindObjectOfType(typeof(HookScript)));
 		mStartTime = Time.fixedTime;
+		
+		// Drops the data of colliders destroyed since, such as those of an earlier level.
+		foreach(Collider ci in new List<Collider>(mColliderData.Keys)){
+			if(ci == null){
+				mColliderData.Remove(ci);
+			}
+		}
 	}
 	
 	/// <summary>
-	/// Static cache shared by all water objects and never pruned. Data is sampled once per
-	/// collider, with its scale at the first contact.
+	/// Static cache shared by all water objects, pruned of destroyed colliders when a water object
+	/// starts or sees one destroyed in it. Data is sampled once per collider, with its scale at the
+	/// first contact.
 	/// </summary>
 	static Dictionary<Collider, ColliderData> mColliderData = new Dictionary<Collider, ColliderData>();
 	
@@ -137,6 +145,7 @@ public class Water : MonoBehaviour {
 		if(NB != null){
 			foreach(Collider ci in NB){
 				mAllContacts.Remove(ci);
+				mColliderData.Remove(ci);
 			}
 		}
 		
