@@ -32,7 +32,7 @@ public class ChooseScenery : MonoBehaviour, GScrollView.ScrollButtonClickListene
 			if (lscen.mShowLevelsDone)
 			{
 				GScrollView.Text ltext = new GScrollView.Text();
-				ltext.mText = lscen.GetLevelsDone() + " / " + lscen.GetLevelCount2();
+				ltext.mText = lscen.GetLevelsDone() + " / " + lscen.GetLevelCount();
 				GUIStyle lstyle = new GUIStyle();
 				lstyle.alignment = TextAnchor.UpperCenter;
 				lstyle.normal.textColor = Color.white;

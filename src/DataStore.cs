@@ -29,7 +29,7 @@ public static class DataStore
 		int lstars = 0;
 		foreach (GlobalSettings.Scenario lscenario in MainScript.GetConfig().mScenarios)
 		{
-			for (int i = 0; i < lscenario.GetLevelCount2(); i++)
+			for (int i = 0; i < lscenario.GetLevelCount(); i++)
 				lstars += GetStars(lscenario.GetLevelFileName(i));
 		}
 		return lstars;

@@ -58,12 +58,12 @@ public class GlobalSettings {
 			}
 		}
 		
-		public int GetLevelCount2() {
+		public int GetLevelCount() {
 			return mLevelFileNames.Count;
 		}
 		
 		public int GetCount() {
-			return GetLevelCount2();
+			return GetLevelCount();
 		}
 		
 		public LevelData GetLevelData(int i) {
@@ -86,7 +86,7 @@ public class GlobalSettings {
 		/// </summary>
 		public int GetLevelsDone() {
             int cnt = 0;
-            for (int i=0; i<GetLevelCount2(); i++)
+            for (int i=0; i<GetLevelCount(); i++)
             {
                 if (DataStore.GetStars(GetLevelFileName(i)) > 0)
                     cnt++;
@@ -128,7 +128,7 @@ public class GlobalSettings {
 		/// Linear search that returns the first match, or -1 if the name is missing.
 		/// </summary>
 		public int GetLevelIDFromName(string name) {
-			for (int i=0;i<GetLevelCount2();i++) {
+			for (int i=0;i<GetLevelCount();i++) {
 				if (name.Equals(GetLevelFileName(i))) {
 					return i;
 				}
@@ -141,7 +141,7 @@ public class GlobalSettings {
 		/// </summary>
 		public bool IsLastLevel(string name) {
 			int id = GetLevelIDFromName(name);
-			if (id == GetLevelCount2()-1) {
+			if (id == GetLevelCount()-1) {
 				return true;
 			}
 			return false;
@@ -163,7 +163,7 @@ public class GlobalSettings {
 			if (curLevelID == -1)
 				return -1;
 			
-			if (curLevelID >= GetLevelCount2() - 1) {
+			if (curLevelID >= GetLevelCount() - 1) {
 				return -1;
 			}
 			

@@ -46,7 +46,7 @@ public class LevelScrollViewWrapper2 : GScrollView.ScrollButtonClickListener
 		
 		// Index of the last unlocked level file, or 0 if none is unlocked.
 		int ind = 0;
-		for(int i=0;i<scen.GetLevelCount2();i++)
+		for(int i=0;i<scen.GetLevelCount();i++)
 			if(scen.IsLevelUnlocked(scen.GetLevelFileName(i)))
 				ind = i;
 		
@@ -56,7 +56,7 @@ public class LevelScrollViewWrapper2 : GScrollView.ScrollButtonClickListener
 		// Rows are 130 apart (110 tile plus 20 gap).
 		mScrollView.mScrollOffset.y = mScrollView.GetTopBottomBorderDist() - (110+20) * row;
 		
-		for(int i=0;i<scen.GetLevelCount2();i++)
+		for(int i=0;i<scen.GetLevelCount();i++)
 			AddLevel(scen.GetLevelFileName(i));
 	}
 	

@@ -14,7 +14,7 @@ public class EditionTests : GameTest
 	public void LevelNamesUnlockAndNeighboursFollowTheScenarioList()
 	{
 		GlobalSettings.Scenario f1 = Scenario(MainScript.GameEdition.CraneMissions_Full, 0);
-		Assert.Equal(24, f1.GetLevelCount2());
+		Assert.Equal(24, f1.GetLevelCount());
 		Assert.Equal("level_f1_2_2", f1.GetLevelFileName(5));
 		Assert.Equal("level_f1_6_4", f1.GetLevelFileName(23));
 
@@ -52,13 +52,13 @@ public class EditionTests : GameTest
 		Assert.True(GlobalSettings.AndroidBuildingGame.mShowInterstitials);
 
 		GlobalSettings.EditionConfig full = GlobalSettings.GetEditionConfig(MainScript.GameEdition.CraneMissions_Full);
-		Assert.Equal(new[] { 24, 18, 20, 16, 16, 0 }, full.mScenarios.ConvertAll(s => s.GetLevelCount2()).ToArray());
+		Assert.Equal(new[] { 24, 18, 20, 16, 16, 0 }, full.mScenarios.ConvertAll(s => s.GetLevelCount()).ToArray());
 		Assert.True(full.mScenarios[4].mShowNewLevelsSign);
 		Assert.False(full.mScenarios[5].mShowLevelsDone);
 		Assert.False(full.mShowInterstitials);
 
 		GlobalSettings.EditionConfig lite = GlobalSettings.GetEditionConfig(MainScript.GameEdition.CraneMissions_Lite);
-		Assert.Equal(new[] { 14, 4 }, new[] { lite.mScenarios[0].GetLevelCount2(), lite.mScenarios[1].GetLevelCount2() });
+		Assert.Equal(new[] { 14, 4 }, new[] { lite.mScenarios[0].GetLevelCount(), lite.mScenarios[1].GetLevelCount() });
 		Assert.True(lite.mScenarios[2].mOnlyAdvertise);
 		Assert.False(full.mScenarios[2].mOnlyAdvertise);
 	}
