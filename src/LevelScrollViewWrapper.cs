@@ -57,7 +57,7 @@ public class LevelScrollViewWrapper : GScrollView.ScrollButtonClickListener
 		
 		// Each row is 130 high (a 110 tile plus a 20 gap). For example, row 1 gives the border
 		// distance minus 130.
-		mScrollView.mScrollOffset.y = mScrollView.GetTopBottomBorderDist() - (110+20) * row;
+		mScrollView.mScrollOffset.y = mScrollView.GetTopBottomBorderDist() - (ItemSize+ItemDistY) * row;
 		
 		for(int i=0;i<llist.GetCount();i++)
 			AddLevel(llist.GetLevelData(i).mName);
@@ -70,8 +70,8 @@ public class LevelScrollViewWrapper : GScrollView.ScrollButtonClickListener
 		// the label "2-2".
 		int index = mButtons.Count;
 		int row = index / ItemsPerRow;
-		float ypos = row * (110+20);
-		float xpos = (index%ItemsPerRow) * (110+15);
+		float ypos = row * (ItemSize+ItemDistY);
+		float xpos = (index%ItemsPerRow) * (ItemSize+ItemDistX);
 		
 		int stars = DataStore.GetStars(name);
 		

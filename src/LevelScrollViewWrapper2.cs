@@ -54,7 +54,7 @@ public class LevelScrollViewWrapper2 : GScrollView.ScrollButtonClickListener
 		int row = Mathf.Max(ind / ItemsPerRow - 1, 0);
 		
 		// Rows are 130 apart (110 tile plus 20 gap).
-		mScrollView.mScrollOffset.y = mScrollView.GetTopBottomBorderDist() - (110+20) * row;
+		mScrollView.mScrollOffset.y = mScrollView.GetTopBottomBorderDist() - (ItemSize+ItemDistY) * row;
 		
 		for(int i=0;i<scen.GetLevelCount();i++)
 			AddLevel(scen.GetLevelFileName(i));
@@ -75,8 +75,8 @@ public class LevelScrollViewWrapper2 : GScrollView.ScrollButtonClickListener
 		// Layout depends only on insertion count. Index 5 gives x 125, y 130 and the label "2-2".
 		int index = mButtons.Count;
 		int row = index / ItemsPerRow;
-		float ypos = row * (110+20);
-		float xpos = (index%ItemsPerRow) * (110+15);
+		float ypos = row * (ItemSize+ItemDistY);
+		float xpos = (index%ItemsPerRow) * (ItemSize+ItemDistX);
 		
 		int stars = DataStore.GetStars(name);
 		

@@ -206,7 +206,7 @@ public class MainScript : MonoBehaviour
         enableAdUnit (!BuyMenu.Article_AdRemover.GetInstance ().IsBought ());
 
 		// Start runs after every Awake, so GetConfig is non-null for the ad setup above it.
-		Application.LoadLevel ("startscene");
+		Application.LoadLevel (Scene_StartScreen);
 	}
 	
 	void Update()

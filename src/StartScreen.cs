@@ -14,7 +14,7 @@ public class StartScreen : MonoBehaviour  {
 	void Start () {
 		// Depth 10 is the base screen. Menus added on top raise it, and this screen's input and
 		// buttons pause until it returns to 10.
-		MainScript.mCurrentMenuDepth = 10;
+		MainScript.mCurrentMenuDepth = MainScript.BaseMenuDepth;
 
 		// A seen message skips straight to the start page with no fade; otherwise the fade starts
 		// at 1.
@@ -37,7 +37,7 @@ public class StartScreen : MonoBehaviour  {
 	
 	// Update is called once per frame
 	void Update () {	
-		if(MainScript.mCurrentMenuDepth != 10){
+		if(MainScript.mCurrentMenuDepth != MainScript.BaseMenuDepth){
 			return;
 		}
 		if(Input.GetKeyUp(KeyCode.Escape)){
@@ -63,7 +63,7 @@ public class StartScreen : MonoBehaviour  {
 			GUI.DrawTexture(new Rect(0,0,MainScript.GUIWidth(),MainScript.GUIHeight()), mBackground);
 		}
 		
-		if(MainScript.mCurrentMenuDepth != 10){
+		if(MainScript.mCurrentMenuDepth != MainScript.BaseMenuDepth){
 			MainScript.ResetGUIMatrix();
 			return;
 		}
