@@ -380,7 +380,7 @@ public class MainScript : MonoBehaviour
 	public static Object GetExplodePrefab()
 	{
 		if(mExplodePrefab == null)
-			mExplodePrefab = (Object) Resources.Load("prefabs/Exploding");
+			mExplodePrefab = Resources.Load("prefabs/Exploding");
 		return mExplodePrefab;
 	}
 	
@@ -550,7 +550,7 @@ public class MainScript : MonoBehaviour
 	public static void SetGUIMatrix()
 	{
 		// A 1200 pixel wide screen gives a scale of 2, so the 600 wide layout fills the screen.
-		float scale = (float)Screen.width / GUIWidth();
+		float scale = Screen.width / GUIWidth();
 		Matrix4x4 matrix = Matrix4x4.TRS(new Vector3(0,0,0), Quaternion.identity, new Vector3(scale, scale, 1));
 		
 		// Only one saved matrix is kept, so a second call before ResetGUIMatrix loses the first

@@ -56,7 +56,7 @@ public class RateItMenu : MonoBehaviour {
 		string ButtonText = "If you like 101 Crane Missions help\nthis game to become more popular\nand rate it!";
 		
 		Texture Frame = MainScript.GetBigFrame();
-		float FrameScale =  (float)Frame.height / (float)Frame.width;
+		float FrameScale =  (float)Frame.height / Frame.width;
 		float FrameWidth = 530;
 		// Keeps the texture's aspect, squashed to 80%. For example, a 1024x512 frame gives 530 *
 		// 0.5 * 0.8 = 212 high.

@@ -47,7 +47,7 @@ public class RopeScript : MonoBehaviour {
 		}
 		// Shadows the constant. mVisSegments is at least 4, so the divisor is at least 2. For
 		// example, length 3 with 7 segments gives 0.6.
-		float DesiredRopeSegmentLenght = mLength/((float)mVisSegments-2.0f);
+		float DesiredRopeSegmentLenght = mLength/(mVisSegments-2.0f);
 		
 		// Both connect points need a parent with a Rigidbody.
 		mBody1 = mRopeConnect1.parent.GetComponent<Rigidbody>();
@@ -115,7 +115,7 @@ public class RopeScript : MonoBehaviour {
 		// Spreads the inner bodies evenly on the straight line between the connect points. With 7
 		// bodies, body x sits at x/6.
 		for(int x = 1; x < mRopeBodies.Count-1; x++){
-			float Parameter = (float)x/(float)(mRopeBodies.Count-1);
+			float Parameter = (float)x/(mRopeBodies.Count-1);
 			mRopeBodies[x].transform.position = mRopeConnect1.position * (1.0f-Parameter) + mRopeConnect2.position * Parameter;
 		}
 	}
@@ -194,7 +194,7 @@ public class RopeScript : MonoBehaviour {
 	void UpdateVertices(){
 		Vector3 Offset = new Vector3(0, 0, 0);
 		for(int i = 0; i <= mVisSegments; i++){
-			float Parameter = (float)i/(float)mVisSegments;
+			float Parameter = (float)i/mVisSegments;
 			
 			Vector3 p = getRopePos(Parameter);
 			// Clamp01 makes the neighbour samples one-sided at the rope ends.
