@@ -101,8 +101,7 @@ public class GlobalSettings {
 		private static string CreateLevelName(string prefix, int id) {
 			int row = (id / 4) + 1;
 			int col = (id % 4) + 1;
-			string retval = prefix + row + "_" + col;
-			return retval;
+			return prefix + row + "_" + col;
 		}
 		
 		public string GetLevelFileName(int id) {

@@ -76,7 +76,7 @@ public class RopeScript : MonoBehaviour {
 			RopeBody.AddComponent<Rigidbody>();
 			if(mHasCollision){
 				SphereCollider sc = RopeBody.AddComponent<SphereCollider>();
-				sc.radius = (RopeThickness*0.5f);;
+				sc.radius = (RopeThickness*0.5f);
 			}
 				
 			RopeBody.transform.position = transform.position;

@@ -10,7 +10,6 @@ public class RopeSegment : MonoBehaviour {
 	/// Unity calls this when a joint on this object breaks.
 	/// </summary>
 	void OnJointBreak(float force) {
-		PlayerScript PS = (PlayerScript) FindObjectOfType(typeof(PlayerScript));
 	}
 	
 	void Update () {

@@ -35,7 +35,6 @@ public class SmileyScript : MonoBehaviour{
 	
 	// Update is called once per frame
 	void Update (){
-		HookScript HS = GetComponent<HookScript>();
 	}
 	
 	/// <summary>

@@ -72,7 +72,7 @@ public class StartScreen : MonoBehaviour  {
 
 		if(mPlayIt){
 
-			Texture SoundTexture = MainScript.GetPlaySound() ? MainScript.GetTextureSoundOn() : MainScript.GetTextureSoundOff();;
+			Texture SoundTexture = MainScript.GetPlaySound() ? MainScript.GetTextureSoundOn() : MainScript.GetTextureSoundOff();
 			
 			float Offset = 5;
 			
@@ -90,7 +90,7 @@ public class StartScreen : MonoBehaviour  {
 			
 			if(GUI.Button(new Rect(XPos, YPos + (60+Offset)*1, 60, 60), MainScript.GetTextureSettings(), ButtonStyle)){
 				MainScript.PlayButtonSound();
-				SettingsMenu sm = gameObject.AddComponent<SettingsMenu>();
+				gameObject.AddComponent<SettingsMenu>();
 			}
 			if(MainScript.GetConfig().mBuyMenu){ 
 				// The shop button appears only if the config enables it, billing is supported and
@@ -98,7 +98,7 @@ public class StartScreen : MonoBehaviour  {
 				if(MainScript.IsBillingSupported() && !BuyMenu.BoughtEverything()){
 					if(GUI.Button(new Rect(XPos, YPos + (60+Offset)*2, 60, 60), MainScript.GetTextureShop(), ButtonStyle)){
 						MainScript.PlayButtonSound();
-						BuyMenu sm = gameObject.AddComponent<BuyMenu>();
+						gameObject.AddComponent<BuyMenu>();
 					}
 				}
 			}

@@ -93,11 +93,7 @@ public class Wind : MonoBehaviour
 	// Update is called once per frame
 	void FixedUpdate ()
 	{
-		Rigidbody			lbody = mHookScript.rigidbody;
-		
 		UpdateSound();
-		
-		float				ldtime = 1.0f;
 		
 		mNextDirectionTTL -= Time.fixedDeltaTime;
 		if (mNextDirectionTTL < 0)
