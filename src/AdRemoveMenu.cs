@@ -43,16 +43,16 @@ public class AdRemoveMenu : MonoBehaviour
 		// Exit button
 		GUIStyle 		lstyle = new GUIStyle();
 
-		float		lbuttyheight = 100.0f;
+		float		lbuyheight = 100.0f;
 
-		Texture		lbuttytex = MainScript.GetTexture("removeadsbutton");
+		Texture		lbuytex = MainScript.GetTexture("removeadsbutton");
 		Texture		lcancel = MainScript.GetTexture("cancelbutton");
 		
 		float		lcancelwidth = 90.0f;
 		float		lbuttonxdist = 20.0f;
-		float		lbuttywidth = 250.0f;
+		float		lbuywidth = 250.0f;
 		
-		float		ltotalwidth = lcancelwidth + lbuttonxdist + lbuttywidth;
+		float		ltotalwidth = lcancelwidth + lbuttonxdist + lbuywidth;
 		
 		// Centres cancel and buy together: 90 + 20 + 250 = 360 wide.
 		float		lx = (MainScript.GUIWidth() - ltotalwidth) * 0.5f;
@@ -67,7 +67,7 @@ public class AdRemoveMenu : MonoBehaviour
 			Quit();
 		}
 		
-		if (GUI.Button(new Rect(lx + lcancelwidth + lbuttonxdist, ly - lbuttyheight * 0.5f, lbuttywidth, lbuttyheight), lbuttytex, lstyle))
+		if (GUI.Button(new Rect(lx + lcancelwidth + lbuttonxdist, ly - lbuyheight * 0.5f, lbuywidth, lbuyheight), lbuytex, lstyle))
 		{
 			// Only starts the purchase; the menu closes without waiting for the result.
 			BuyMenu.Article_AdRemover.GetInstance().Buy();

@@ -109,30 +109,30 @@ public class BlockCreator : MonoBehaviour
 	
 	void 			UpdateColors()
 	{
-		MeshFilter[] 		lmesh = GetComponents<MeshFilter>();
+		MeshFilter[] 		lfilters = GetComponents<MeshFilter>();
 		
-		Color				k = new Color();
+		Color				lcolor = new Color();
 		
-		foreach (MeshFilter lfilter in lmesh)
+		foreach (MeshFilter lfilter in lfilters)
 		{
-			Mesh 			lhmm = lfilter.mesh;
-			Color[]			lcolors = new Color[lhmm.vertexCount];
+			Mesh 			lmesh = lfilter.mesh;
+			Color[]			lcolors = new Color[lmesh.vertexCount];
 			
 			// PingPong over 0.5 completes a cycle each second, so alpha pulses between 0.2 and
 			// 0.4.
-			k.a = 0.2f + 0.2f * Mathf.PingPong(Time.time, 0.5f) / 0.5f;
-			k.r = 0.2f;
-			k.g = 1.0f;
-			k.b = 0.2f;
+			lcolor.a = 0.2f + 0.2f * Mathf.PingPong(Time.time, 0.5f) / 0.5f;
+			lcolor.r = 0.2f;
+			lcolor.g = 1.0f;
+			lcolor.b = 0.2f;
 			
 			for (int i = 0; i < lcolors.Length; i++)
 			{
-				lcolors[i] = k;
+				lcolors[i] = lcolor;
 			}
 			
-			lhmm.colors = lcolors;
-			lhmm.RecalculateBounds();
-			lhmm.RecalculateNormals();
+			lmesh.colors = lcolors;
+			lmesh.RecalculateBounds();
+			lmesh.RecalculateNormals();
 		}
 		
 	}

@@ -22,10 +22,10 @@ public class CalnevioPlugin
         
         // GetUnityActivity returns null in the Windows and macOS editors and on iOS, which leaves
         // calnevioPlugin null.
-        AndroidJavaObject up =  GetUnityActivity();
-        if (up != null)
+        AndroidJavaObject activity =  GetUnityActivity();
+        if (activity != null)
         {
-            calnevioPlugin = new AndroidJavaObject("com.unityplugin.calnevio.CalnevioPlugin", up);
+            calnevioPlugin = new AndroidJavaObject("com.unityplugin.calnevio.CalnevioPlugin", activity);
         }
     }
     

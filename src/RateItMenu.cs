@@ -53,7 +53,7 @@ public class RateItMenu : MonoBehaviour {
 		GUI.color = Color.white;
 		TextStyle.normal.textColor = Color.white;
 		
-		string ButtonText = "If you like 101 Crane Missions help\nthis game to become more popular\nand rate it!";
+		string MessageText = "If you like 101 Crane Missions help\nthis game to become more popular\nand rate it!";
 		
 		Texture Frame = MainScript.GetBigFrame();
 		float FrameScale =  (float)Frame.height / Frame.width;
@@ -71,34 +71,34 @@ public class RateItMenu : MonoBehaviour {
 		Texture ButtonImage2 = MainScript.GetTexture("rating/but_anothertime");
 		Texture ButtonImage3 = MainScript.GetTexture("rating/but_ratenow");
 
-		float ButtonScale =  40;
+		float ButtonHeight =  40;
 		
 		// Keeps the texture's aspect at height 40. For example, a 400x80 texture gives 400 * 40 / 80
 		// = 200 wide.
-		float Button1Width = ButtonImage1.width * ButtonScale / ButtonImage1.height;
-		float Button2Width = ButtonImage2.width * ButtonScale / ButtonImage2.height;
-		float Button3Width = ButtonImage3.width * ButtonScale / ButtonImage3.height;
+		float Button1Width = ButtonImage1.width * ButtonHeight / ButtonImage1.height;
+		float Button2Width = ButtonImage2.width * ButtonHeight / ButtonImage2.height;
+		float Button3Width = ButtonImage3.width * ButtonHeight / ButtonImage3.height;
 		
-		float ButtonY = FrameY + FrameHeight - 35 - ButtonScale * 2;
+		float ButtonY = FrameY + FrameHeight - 35 - ButtonHeight * 2;
 		float RightOffset = 25;
 		
 		GUI.color = Color.white;
 		
-		if(GUI.Button(new Rect(FrameX + FrameWidth - RightOffset - 225, ButtonY, Button3Width *1.25f, ButtonScale*1.25f), ButtonImage3, MainScript.NoStyle)){
+		if(GUI.Button(new Rect(FrameX + FrameWidth - RightOffset - 225, ButtonY, Button3Width *1.25f, ButtonHeight*1.25f), ButtonImage3, MainScript.NoStyle)){
 			MainScript.RateIt();
 			Exit ();
 		}
-		if(GUI.Button(new Rect(FrameX + RightOffset, ButtonY, Button2Width, ButtonScale), ButtonImage2, MainScript.NoStyle)){
+		if(GUI.Button(new Rect(FrameX + RightOffset, ButtonY, Button2Width, ButtonHeight), ButtonImage2, MainScript.NoStyle)){
 			Exit();
 		}
-		ButtonY += 9 + ButtonScale;
-		if(GUI.Button(new Rect(FrameX + RightOffset, ButtonY, Button1Width, ButtonScale), ButtonImage1, MainScript.NoStyle)){
+		ButtonY += 9 + ButtonHeight;
+		if(GUI.Button(new Rect(FrameX + RightOffset, ButtonY, Button1Width, ButtonHeight), ButtonImage1, MainScript.NoStyle)){
 			DataStore.SetShowRateItMenuState(-1);
 			Exit();
 		}	
 		GUI.color = Color.white;
 
-		MainScript.DrawShadowedGUILabel(new Rect(FrameX + 30, FrameY + 30, MainScript.GUIWidth(), 180), ButtonText, TextStyle, 2);
+		MainScript.DrawShadowedGUILabel(new Rect(FrameX + 30, FrameY + 30, MainScript.GUIWidth(), 180), MessageText, TextStyle, 2);
 		
 		MainScript.ResetGUIMatrix();
 	}	

@@ -130,20 +130,20 @@ public class Water : MonoBehaviour {
 		transform.localScale = mStartScale + new Vector3(0, Offset,0);
 		
 		// check if there's any null data (collider has been destroyed)
-		List<Collider> NB = null;
+		List<Collider> DestroyedContacts = null;
 		// Destroyed colliders compare equal to null. They are collected first because a HashSet
 		// cannot change while it is being enumerated.
 		foreach(Collider ci in mAllContacts){
 			if(ci == null){
-				if(NB == null){
-					NB = new List<Collider>();
+				if(DestroyedContacts == null){
+					DestroyedContacts = new List<Collider>();
 				}
-				NB.Add(ci);
+				DestroyedContacts.Add(ci);
 			}   
 		}    
 		
-		if(NB != null){
-			foreach(Collider ci in NB){
+		if(DestroyedContacts != null){
+			foreach(Collider ci in DestroyedContacts){
 				mAllContacts.Remove(ci);
 				mColliderData.Remove(ci);
 			}

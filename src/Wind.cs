@@ -44,16 +44,16 @@ public class Wind : MonoBehaviour
 		mNextWindDirection	= mMainDir + 2.0f * new Vector2(mRandomComponent.x * (UnityEngine.Random.value - 0.5f), mRandomComponent.y * (UnityEngine.Random.value - 0.5f));
 		
 		// Max diff
-		Vector2	ltemp = mNextWindDirection - mCurrentWindDirection;
+		Vector2	lchange = mNextWindDirection - mCurrentWindDirection;
 		
 		// One change may move the target at most mMaxChangeDist away from the current wind.
-		if (ltemp.magnitude > mMaxChangeDist)
+		if (lchange.magnitude > mMaxChangeDist)
 		{
-			ltemp.Normalize();
-			ltemp *= mMaxChangeDist;
+			lchange.Normalize();
+			lchange *= mMaxChangeDist;
 		}
 		
-		mNextWindDirection = mCurrentWindDirection + ltemp;
+		mNextWindDirection = mCurrentWindDirection + lchange;
 	}
 	
 	void UpdateSound()
