@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 9: editions and level rules (GlobalSettings), and DataStore's rules.</summary>
+/// <summary>Editions and level rules (GlobalSettings), and DataStore's rules.</summary>
 public class EditionTests : GameTest
 {
 	static GlobalSettings.Scenario Scenario(MainScript.GameEdition edition, int i)

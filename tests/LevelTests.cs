@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 16 to 23: the in-level parts, in small scenes built the way a level holds them and
+/// <summary>The in-level parts, in small scenes built the way a level holds them and
 /// run by the stand-in's frame loop.</summary>
 public class LevelTests : GameTest
 {

@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1 to 8: boot and the menu screens, driven through the console example.</summary>
+/// <summary>Boot and the menu screens, driven through the console example.</summary>
 public class ScreenTests : GameTest
 {
 	const string GameStorePage = "device: com.unityplugin.calnevio.CalnevioPlugin.startURIIntent(market://details?id=com.calnevio.buildinggame)";

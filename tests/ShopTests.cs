@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 10 to 15: the shop, the ad remover, purchase updates, interstitial ads and device
+/// <summary>The shop, the ad remover, purchase updates, interstitial ads and device
 /// calls, on the billing, ad and device stand-ins.</summary>
 public class ShopTests : GameTest, MainScript.PurchaseUpdateListener
 {
